@@ -13,7 +13,7 @@ namespace Game
 			_value = Storage.Manager.Game.Energy;
 			// Stored values above 5000 are taken as invalid and reset to the limit of 10.
 			if (_value > EnergyMaxValue) _value = EnergyLimit;
-			_rechargeStartTime = Storage.Manager.Game.EnergyRechargeStartTime; _isRecharging = true;
+			_rechargeStartTime = Storage.Manager.Game.EnergyRechargeStartTime; _isRecharging = _value < EnergyLimit;
 		}
 
 		public int Value { get { Update(); return _value; } }

@@ -26,7 +26,7 @@ namespace Game
         private const int MaxModulesCount = 3;
         
         private int _fleetPower;
-        private float _fleetPowerLastUpdateTime;
+        private float _fleetPowerLastUpdateTime = -1f;
 
         public Fleet()
         {
@@ -81,6 +81,11 @@ namespace Game
         public IEnumerable<Ship> ActiveShips
         {
             get { return _activeShips; }
+        }
+
+        public Ship ActiveShip
+        {
+            get { return _activeShips.FirstOrDefault(item => item != null); }
         }
 
         public IEnumerable<Ship> Ships
@@ -177,7 +182,7 @@ namespace Game
             CheckForShipAchievements(ship);
             CheckForFleetAchievements();
             
-            Manager.Achievements.UnlockShip(ship.Id);
+            Storage.Manager.Achievements.UnlockShip(ship.Id);
 
             SaveShips();
         }
@@ -339,7 +344,7 @@ namespace Game
         {
             get
             {
-                // Power is recalculated lazily only after a save has moved LastUpdateTime forward.
+                // Power is recalculated lazily on first read and after a save moves LastUpdateTime forward.
                 if (_fleetPowerLastUpdateTime < LastUpdateTime)
                 {
                     _fleetPowerLastUpdateTime = LastUpdateTime;
@@ -382,7 +387,7 @@ namespace Game
 
             var ships = new List<Ship>();
 
-            string[] shipsString = Manager.Player.Ships.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
+            string[] shipsString = Storage.Manager.Player.Ships.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
             foreach (var item in shipsString)
             {
                 var vars = item.Split(splitter2, StringSplitOptions.RemoveEmptyEntries);
@@ -417,7 +422,7 @@ namespace Game
                 _ships.Add(item);
             }
 
-            IEnumerable<int> savedIndices = Manager.Player.ActiveShips.Split(splitter, StringSplitOptions.RemoveEmptyEntries).Select(item => Convert.ToInt32(item));
+            IEnumerable<int> savedIndices = Storage.Manager.Player.ActiveShips.Split(splitter, StringSplitOptions.RemoveEmptyEntries).Select(item => Convert.ToInt32(item));
             int i = 0;
             foreach (var index in savedIndices)
             {
@@ -426,13 +431,13 @@ namespace Game
                 _activeShips[i++] = index >= 0 ? ships[index] : null;
             }
 
-            var moduleListWithNulls = Manager.Player.Modules.Split(splitter, StringSplitOptions.RemoveEmptyEntries).Select(item => item.FromString()).ToList();
+            var moduleListWithNulls = Storage.Manager.Player.Modules.Split(splitter, StringSplitOptions.RemoveEmptyEntries).Select(item => item.FromString()).ToList();
             foreach (var item in moduleListWithNulls)
             {
                 _modules.Add(item);
             }
             
-            var savedInstalledModulesIndices = Manager.Player.ActiveModules.Split(splitter2).Select(item => item.Split(splitter, StringSplitOptions.RemoveEmptyEntries).Select(id => Convert.ToInt32(id)));
+            var savedInstalledModulesIndices = Storage.Manager.Player.ActiveModules.Split(splitter2).Select(item => item.Split(splitter, StringSplitOptions.RemoveEmptyEntries).Select(id => Convert.ToInt32(id)));
             
             i = 0;
             foreach (var savedInstalledModulesIndex in savedInstalledModulesIndices)
@@ -456,13 +461,13 @@ namespace Game
             }
             
             _satellites.Clear();
-            foreach (Satellite satellite in Manager.Player.Satellites)
+            foreach (Satellite satellite in Storage.Manager.Player.Satellites)
             {
                 _satellites.Add(satellite);
             }
             
             i = 0;
-            foreach (IEnumerable<Satellite> list in Manager.Player.ActiveSatellites)
+            foreach (IEnumerable<Satellite> list in Storage.Manager.Player.ActiveSatellites)
             {
                 var ship = _activeShips[i++];
 
@@ -500,8 +505,8 @@ namespace Game
                 
                 ++shipIndex;
             }
-            Manager.Player.Ships = shipsString;
-            Manager.Player.ActiveShips = string.Join(" ", activeShipsIndices.Select(id => id.ToString()).ToArray());
+            Storage.Manager.Player.Ships = shipsString;
+            Storage.Manager.Player.ActiveShips = string.Join(" ", activeShipsIndices.Select(id => id.ToString()).ToArray());
         }
 
         private void SaveModules()
@@ -547,11 +552,11 @@ namespace Game
                 }
             }
 
-            Manager.Player.Modules = modulesString;
-            Manager.Player.ActiveModules = activeModulesString;
+            Storage.Manager.Player.Modules = modulesString;
+            Storage.Manager.Player.ActiveModules = activeModulesString;
 
-            Manager.Player.Satellites = _satellites;
-            Manager.Player.ActiveSatellites = _activeShips.Select(ship => ship != null ? ship.SatelliteModules : Enumerable.Empty<Satellite>());
+            Storage.Manager.Player.Satellites = _satellites;
+            Storage.Manager.Player.ActiveSatellites = _activeShips.Select(ship => ship != null ? ship.SatelliteModules : Enumerable.Empty<Satellite>());
         }
 
         private void CreateDefault()
@@ -564,7 +569,7 @@ namespace Game
             _ships.Add(_activeShips[i++] = new Ship(Data.GetShipData("f1s1")));
             _ships.Add(_activeShips[i++] = new Ship(Data.GetShipData("f1s1")));
             
-            if (Manager.Game.EasyMode)
+            if (Storage.Manager.Game.EasyMode)
             {
                 _ships.Add(_activeShips[i++] = new Ship(Data.GetShipData("f1s2")));
             }

@@ -25,8 +25,8 @@ namespace Game
 
         public FleetGenerator()
         {
-            _seed = Manager.Game.Seed;
-            _easyMode = Manager.Game.EasyMode;
+            _seed = Storage.Manager.Game.Seed;
+            _easyMode = Storage.Manager.Game.EasyMode;
         }
 
         public IEnumerable<Ship> GenerateSurvivalFleet(int level, int faction, int seed)

@@ -12,7 +12,7 @@ namespace Game
 			return module.GetType().Name + "-" + module.Level;
 		}
 
-		public static Module.IModule FromString(string data)
+		public static Module.IModule FromString(this string data)
 		{
 			// Splits at the first dash, so class names must not contain one.
 			int divide = data.IndexOf('-');
@@ -25,7 +25,7 @@ namespace Game
 			return CreateInstance(itemName, level);
 		}
 
-		public static Module.IModule CreateInstance(Type type, int level)
+		public static Module.IModule CreateInstance(this Type type, int level)
 		{
 			var module = Activator.CreateInstance(type);
 			// Level is set through reflection after construction, so a module's constructor must

@@ -50,7 +50,7 @@ namespace Game
 
 		public bool IsAllowed(Ship ship)
 		{
-			return ship != null && LevelRequirement <= ship.Rank && (SizeRequirement == Ships.SizeClass.None || SizeRequirement == ship.Size);
+			return ship != null && LevelRequirement <= ship.Rank && (SizeRequirement == Ships.SizeClass.Any || SizeRequirement == ship.Size);
 		}
 
 		public Ships.SatelliteData Data

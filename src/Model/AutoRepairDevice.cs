@@ -27,6 +27,14 @@ namespace Model
         public float Size { get; private set; }
 
         #endregion
+
+        public AutoRepairDevice(IShipModel ship, DeviceData config)
+        {
+            _ship = ship;
+            _power = config.Device.Power;
+            Size = config.Device.Size;
+        }
+
         #region ISubSystem
 
         private float _power;

@@ -5,6 +5,12 @@ namespace Model
 {
     public class AutoTargetCannon : WeaponBase
     {
+        public AutoTargetCannon(IWeaponPlatform platform, Ships.WeaponData data) : base(platform, data)
+        {
+            _spread = data.Weapon.Spread;
+            _advanceShot = Type == Ships.WeaponData.TypeValue.MissileWeapon;
+        }
+
         protected override void Shot(IWeaponPlatform ship, BulletFactory factory, float time)
         {
             var target = Combat.Manager.Instance.Scene.GetEnemy(Ship.Owner);

@@ -4,6 +4,12 @@ namespace Model
 {
     public class MultiShotCannon : WeaponBase
     {
+        public MultiShotCannon(IWeaponPlatform platform, Ships.WeaponData data) : base(platform, data)
+        {
+            _spread = data.Weapon.Spread;
+            _weight = data.Weapon.BulletWeight;
+        }
+
         protected override void Shot(IWeaponPlatform ship, BulletFactory factory, float time)
         {
             var fired = false;

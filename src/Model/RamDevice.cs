@@ -43,6 +43,16 @@ namespace Model
         private readonly Color _color;
         private readonly IShipModel _ship;
 
+        public RamDevice(IShipModel ship, Ships.DeviceData config)
+        {
+            _ship = ship;
+            _power = config.Device.Power;
+            _effectPrefab = config.Device.EffectPrefab;
+            _color = config.Color;
+            Size = config.Device.Size;
+            _collisionBehaviour = new RamCollisionBehaviour(this, _power);
+        }
+
         #region ISubSystem
 
         public void Update(float deltaTime)

@@ -7,6 +7,12 @@ namespace Model { using Model.Bullets;
         float _spread;
         float _weight;
 
+        public SingleShotCannon(IWeaponPlatform platform, Ships.WeaponData data) : base(platform, data)
+        {
+            _spread = data.Weapon.Spread;
+            _weight = data.Weapon.BulletWeight;
+        }
+
         /// <summary>
         /// Fires one barrel per call and cycles through the barrels in order. The index moves on
         /// even when the shot is refused, so a blocked barrel is skipped rather than retried next

@@ -72,6 +72,12 @@ namespace Model
 
         private IShipModel _ship;
 
+        public TutorialTargetDevice(IShipModel ship, Ships.DeviceData config)
+        {
+            _ship = ship;
+            Power = config.Device.Power;
+        }
+
         private Model.Collision.ICollisionBehaviour _collisionBehaviour;
 
         /// <summary>

@@ -100,6 +100,8 @@ namespace Ships
 
     public class WeaponData
     {
+        public enum TypeValue { Cannon, MissileWeapon }
+
         public readonly Color Color;
         public readonly System.Collections.Generic.IEnumerable<Barrel> Barrels;
         public readonly WeaponSpecification Weapon;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game;
-using Game.Achievements;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -136,7 +136,7 @@ namespace Game.Storage
             var data = new ChallengeData();
 
             var hashCodeSave = Serialization.Helpers.DeserializeInt(buffer, ref offset);
-            // The saved empty-star set is used only when the hash differs from the current one; it
+            // The saved empty-star set is used only when the hash matches the current one; it
             // is read either way so the offset stays aligned.
             bool freshEmptyChallengeList = data._hashCode != hashCodeSave;
 
@@ -155,7 +155,7 @@ namespace Game.Storage
 
             var hashSet = Serialization.Helpers.DeserializeHashSet(buffer, ref offset);
 
-            if (freshEmptyChallengeList)
+            if (!freshEmptyChallengeList)
                 data._emptyChallenges = hashSet;
 
             return data;

@@ -4,6 +4,20 @@ namespace Model.Satellites
 {
     public abstract class Base : IPhysicalBody, ISubSystem, ISatellite, IWeaponPlatform
     {
+        protected Base(IShipModel ship, Ships.SatelliteData config)
+        {
+            _ship = ship;
+            _barrels = System.Linq.Enumerable.ToArray(config.Barrels);
+            _ammo = new int[_barrels.Length];
+            for (var i = 0; i < _ammo.Length; i++)
+                _ammo[i] = config.Satellite.Ammo;
+            _size = config.Satellite.ModelScale;
+            ControlButtonIcon = config.Weapon.ControlButtonIcon;
+            Position = ship.Position;
+            Rotation = ship.Rotation;
+            _weapon = WeaponBase.Create(this, config);
+        }
+
         #region IPhysicalBody implementaion
 
         /// <summary>

@@ -1,0 +1,7 @@
+namespace Ai
+{
+    public interface ICondition
+    {
+        bool IsTrue(Context context);
+    }
+}

@@ -1,0 +1,7 @@
+public static class Trace
+{
+    public static void Log(string message)
+    {
+        UnityEngine.Debug.Log(message);
+    }
+}
