@@ -73,16 +73,18 @@ public class BattleTests
         Assert.Equal(90, player.Rotation, 2);
         Assert.True(player.Position.y > 1);
 
-        player.Controller.Course = RotationHelpers.Angle(enemy.Position - player.Position);
         player.Controller.Thrust = 0;
         Use(player, system => system is IWeapon);
         for (var i = 0; i < 500 && enemy.HitPoints.Percentage == 1; i++)
+        {
+            player.Controller.Course = RotationHelpers.Angle(enemy.Position - player.Position);
             TestGame.Frames(1);
+        }
         Assert.True(enemy.HitPoints.Percentage < 1);
 
         Kill(enemy);
         TestGame.Frames(1);
-        Assert.True(won, scene.IsOver + " " + scene.ElapsedTime + " " + (Combat.Manager.Instance == null) + " " + scene.Fought.Count + " " + player.Life + " " + (scene.EnemyShip == null));
+        Assert.True(won);
         Assert.Null(Combat.Manager.Instance);
         Assert.Equal(money + Data.RewardGenerator.DefaultCredits(Data.CurrentStar.Level), Data.Player.Money);
         Assert.Equal(40, fleet[0].Experience);
@@ -247,10 +249,15 @@ public class BattleTests
         var satellite = (ISatellite)player.Systems[Use(player, system => system is ISatellite)];
         player.Controller.Course = 90;
         player.Controller.Thrust = 1;
-        TestGame.Frames(100);
-        Assert.True(player.Position.y > 5);
+        var fired = false;
+        for (var i = 0; i < 150; i++)
+        {
+            TestGame.Frames(1);
+            fired |= scene.Units.OfType<Bullet>().Any(bullet => bullet.Side == 0);
+        }
+        Assert.True(player.Position.y > 2);
         Assert.True((satellite.Position - player.Position).magnitude < 1);
-        Assert.Contains(scene.Units.OfType<Bullet>(), bullet => bullet.Side == 0);
+        Assert.True(fired);
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 namespace Model.Collision
 {
     /// <summary>
-    /// How a unit meets others: two units interact only when both can interact with each other.
+    /// How a unit meets others (Combat.Scene: rigid units meet when both can interact, a bullet
+    /// when it can).
     /// </summary>
     public interface ICollisionBehaviour
     {
