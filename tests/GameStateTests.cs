@@ -306,7 +306,7 @@ public class GameStateTests
         Assert.False(game.IsChanged);
         Assert.Equal(bytes[0], Game.Storage.GameData.Deserialize(bytes[0]).Serialize());
         Assert.Equal(bytes[1], Game.Storage.PlayerData.Deserialize(bytes[1]).Serialize());
-        Assert.Equal(bytes[2], Game.Storage.EventData.Deserialize(bytes[2]).Serialize());
+        Assert.Equal(bytes[2], Game.Storage.LabData.Deserialize(bytes[2]).Serialize());
         Assert.Equal(bytes[3], Game.Storage.ShopData.Deserialize(bytes[3]).Serialize());
         Assert.Equal(bytes[4], Game.Storage.PurchasesData.Deserialize(bytes[4]).Serialize());
         Assert.Equal(bytes[5], Game.Storage.AchievementsData.Deserialize(bytes[5]).Serialize());

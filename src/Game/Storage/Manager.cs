@@ -13,7 +13,7 @@ namespace Game.Storage
         public static GameData Game { get; private set; }
         public static PlayerData Player { get; private set; }
         public static ChallengeData Challenges { get; private set; }
-        public static EventData Events { get; private set; }
+        public static LabData Events { get; private set; }
         public static ShopData Shop { get; private set; }
         public static PurchasesData Purchases { get; private set; }
         public static AchievementsData Achievements { get; private set; }
@@ -24,7 +24,7 @@ namespace Game.Storage
             Game = GameData.Deserialize(Read("Game"));
             Player = PlayerData.Deserialize(Read("Player"));
             Challenges = ChallengeData.Deserialize(Read("Challenges"));
-            Events = EventData.Deserialize(Read("Events"));
+            Events = LabData.Deserialize(Read("Events"));
             Shop = ShopData.Deserialize(Read("Shop"));
             Purchases = PurchasesData.Deserialize(Read("Purchases"));
             Achievements = AchievementsData.Deserialize(Read("Achievements"));
