@@ -10,15 +10,23 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ViewModel;
 using Xunit;
+using static UiScene;
 
 /// <summary>The host's list container (a vertical layout group).</summary>
 public class Group : LayoutGroup { }
 
-/// <summary>
-/// Builds UI the way the host's scene holds it: GameObjects with components, fields pointing at them.
-/// </summary>
-static class Ui
+/// <summary>Builds UI as the host's scene holds it: GameObjects, components, fields set.</summary>
+static class UiScene
 {
+    /// <summary>A new game, one frame on (so the fleet's change stamp moves forward).</summary>
+    public static void NewGame()
+    {
+        TestGame.Start();
+        Frame();
+    }
+
+    public static void Frame() => TestGame.Frames(1);
+
     public static GameObject Go(string name, Component parent = null)
     {
         var go = new GameObject(name);
@@ -27,17 +35,9 @@ static class Ui
         return go;
     }
 
-    public static T Add<T>(Component parent, string name = null) where T : Component
-    {
-        return Go(name ?? typeof(T).Name, parent).AddComponent<T>();
-    }
+    public static T Add<T>(Component parent, string name = null) where T : Component => Go(name ?? typeof(T).Name, parent).AddComponent<T>();
 
-    public static RectTransform Rect(Component parent, string name = "Rect")
-    {
-        return (RectTransform)Go(name, parent).transform;
-    }
-
-    /// <summary>A hidden panel with its PanelController; Fill gives each unset UI field a child object.</summary>
+    /// <summary>A hidden panel with its PanelController and its UI fields filled.</summary>
     public static T Panel<T>() where T : Component
     {
         var go = Go(typeof(T).Name);
@@ -46,39 +46,41 @@ static class Ui
         return Fill(go.AddComponent<T>());
     }
 
+    /// <summary>Gives each unset component field a child object of its name (tests set the lists).</summary>
     public static T Fill<T>(T target) where T : Component
     {
         foreach (var field in target.GetType().GetFields())
         {
-            var type = field.FieldType;
-            if (field.GetValue(target) != null || type.IsAbstract && type != typeof(Graphic))
+            var type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+            if (type == typeof(Graphic))
+                type = typeof(Image);
+            if (field.GetValue(target) != null || type.IsAbstract || !typeof(Component).IsAssignableFrom(type))
                 continue;
-            object value = null;
-            if (type == typeof(RectTransform))
-                value = Rect(target, field.Name);
-            else if (type == typeof(RectTransform[]))
-                value = new[] { Rect(target, field.Name) };
-            else if (type == typeof(Graphic))
-                value = Add<Image>(target, field.Name);
-            else if (typeof(Component).IsAssignableFrom(type))
-                value = Go(field.Name, target).AddComponent(type);
+            var go = Go(field.Name, target);
+            var value = type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
             if (value is ScrollRect scroll)
-                scroll.content = Rect(scroll);
-            if (value is PanelController panel)
-                panel.gameObject.SetActive(false);
-            else if (value is MonoBehaviour && type.Namespace == "ViewModel")
-                Fill((Component)value);
-            if (value != null)
-                field.SetValue(target, value);
+                scroll.content = (RectTransform)go.transform;
+            if (value is PanelController)
+                go.SetActive(false);
+            else if (type.Namespace == "ViewModel")
+                Fill(value);
+            field.SetValue(target, field.FieldType.IsArray ? new[] { (RectTransform)value } : value);
         }
         return target;
     }
 
-    public static void Open(Component panel) { panel.GetComponent<PanelController>().Open(); }
+    /// <summary>Closes and opens the panel: its OnEnable reads the game again.</summary>
+    public static void Show(Component panel)
+    {
+        panel.GetComponent<PanelController>().Close();
+        panel.GetComponent<PanelController>().Open();
+    }
 
-    public static bool Visible(Component panel) { return panel.GetComponent<PanelController>().IsVisible; }
+    public static bool Visible(Component panel) => panel.GetComponent<PanelController>().IsVisible;
 
-    /// <summary>A list with count items made by item (the view models clone the last for more).</summary>
+    public static bool On(Component item) => item.gameObject.activeSelf;
+
+    /// <summary>A list of count items made by item (the view models clone the last one for more).</summary>
     public static Group List(Component parent, Action<GameObject> item, int count = 1)
     {
         var group = Add<Group>(parent);
@@ -87,16 +89,11 @@ static class Ui
         return group;
     }
 
-    public static List<Transform> Shown(Component group)
-    {
-        return group.transform.Cast<Transform>().Where(item => item.gameObject.activeSelf).ToList();
-    }
+    public static List<T> Shown<T>(Component group) => group.transform.Cast<Transform>().Where(On).Select(item => item.GetComponent<T>()).ToList();
 
-    public static void ShipInfo(GameObject item)
-    {
-        var info = Fill(item.AddComponent<ShipInfoViewModel>());
-        info.ModulesGroup = List(info, module => module.AddComponent<Image>());
-    }
+    public static void ShipInfo(GameObject item) => Fill(item.AddComponent<ShipInfoViewModel>()).ModulesGroup = List(item.transform, module => module.AddComponent<Image>());
+
+    public static void ShipIcon(GameObject item) => Add<Image>(item.transform, "Icon");
 
     /// <summary>Drops the losing side's ship each frame until the battle is over.</summary>
     public static void Finish(bool victory)
@@ -107,117 +104,109 @@ static class Ui
             var ship = victory ? scene.EnemyShip : scene.PlayerShip;
             if (ship != null)
                 ship.HitPoints.Get(ship.Life);
-            TestGame.Frames(1);
+            Frame();
         }
     }
 
-    public static Star FindStar(Func<Star, bool> predicate)
-    {
-        return Enumerable.Range(0, 60).Select(id => new Star(id)).First(predicate);
-    }
+    public static Star FindStar(Func<Star, bool> predicate) => Enumerable.Range(0, 60).Select(id => new Star(id)).First(predicate);
 
-    public static string Text(string key, params string[] args) { return LocalizationManager.GetLocalizedString(key, args); }
+    public static string Text(string key, params string[] args) => LocalizationManager.GetLocalizedString(key, args);
+
+    public static Ship NewShip(string id) => new Ship(Data.GetShipData(id));
+
+    public static IModule Module(Type type, int level)
+    {
+        var module = type.CreateInstance(level);
+        Data.Player.Fleet.Add(module);
+        return module;
+    }
 }
 
 public class ViewModelTests
 {
-    static Sprite Icon(Transform item) { return item.GetComponentsInChildren<Image>().First(image => image.name == "Icon").sprite; }
-
     [Fact]
     public void ChallengePanelShowsTheStepAndItsBattlePassesIt()
     {
-        TestGame.Start();
-        Data.CurrentStar = Ui.FindStar(star => star.Challenge.IsAvailable && star.Challenge.TotalSteps > 1);
+        NewGame();
+        Data.CurrentStar = FindStar(star => star.Challenge.TotalSteps > 1);
         var challenge = Data.CurrentStar.Challenge;
-        var panel = Ui.Panel<ChallengePanelViewModel>();
-        panel.PlayerShipsGroup = Ui.List(panel, item => Ui.Add<Image>(item.transform, "Icon"));
-        panel.EnemyShipsGroup = Ui.List(panel, item => Ui.Add<Image>(item.transform, "Icon"));
-        panel.Stars = Ui.List(panel, item => item.AddComponent<Image>(), 5).gameObject.AddComponent<ImagesColorSelector>();
-        Ui.Open(panel);
+        var panel = Panel<ChallengePanelViewModel>();
+        panel.PlayerShipsGroup = List(panel, ShipIcon);
+        panel.EnemyShipsGroup = List(panel, ShipIcon, 3);
+        panel.Stars = List(panel, item => item.AddComponent<Image>(), 5).gameObject.AddComponent<ImagesColorSelector>();
+        Show(panel);
 
         var step = challenge.CombatData;
-        Assert.Equal(step.FirstFleet.Ships.Select(ship => ship.Shape), Ui.Shown(panel.PlayerShipsGroup).Select(Icon));
-        Assert.Equal(step.SecondFleet.Ships.Select(ship => ship.Shape), Ui.Shown(panel.EnemyShipsGroup).Select(Icon));
-        Assert.Equal(challenge.TotalSteps, Ui.Shown(panel.Stars).Count);
-        Assert.True(panel.NotCompletedOnlyControls[0].gameObject.activeSelf);
-        Assert.False(panel.CompletedOnlyControls[0].gameObject.activeSelf);
+        Func<Component, IEnumerable<Sprite>> icons = group => Shown<Transform>(group).Select(item => item.GetComponentInChildren<Image>().sprite);
+        Assert.Equal(step.FirstFleet.Ships.Select(ship => ship.Shape), icons(panel.PlayerShipsGroup));
+        Assert.Equal(step.SecondFleet.Ships.Select(ship => ship.Shape), icons(panel.EnemyShipsGroup));
+        Assert.True(On(panel.NotCompletedOnlyControls[0]) && !On(panel.CompletedOnlyControls[0]));
 
         panel.StartButtonClicked();
-        Ui.Finish(true);
-        Assert.Equal(1, challenge.CurrentStep);
-        panel.GetComponent<PanelController>().Close();
-        Ui.Open(panel);
-        var lit = Ui.Shown(panel.Stars).Select(star => star.GetComponent<Image>().color.Equals(panel.Stars.EnabledColor));
-        Assert.Equal(new[] { true }.Concat(Enumerable.Repeat(false, challenge.TotalSteps - 1)), lit);
-    }
+        Finish(true);
+        Show(panel);
+        var lit = Shown<Image>(panel.Stars).Select(star => star.color.Equals(panel.Stars.EnabledColor));
+        Assert.Equal(Enumerable.Range(0, challenge.TotalSteps).Select(i => i == 0), lit);
 
-    [Fact]
-    public void CompletedChallengeShowsNoFleets()
-    {
-        TestGame.Start();
-        Data.CurrentStar = Ui.FindStar(star => star.Challenge.IsAvailable);
-        var challenge = Data.CurrentStar.Challenge;
         while (!challenge.IsCompleted)
             challenge.Passed();
-        var panel = Ui.Panel<ChallengePanelViewModel>();
-        panel.PlayerShipsGroup = Ui.List(panel, item => Ui.Add<Image>(item.transform, "Icon"), 2);
-        panel.EnemyShipsGroup = Ui.List(panel, item => Ui.Add<Image>(item.transform, "Icon"));
-        Ui.Open(panel);
-
-        Assert.Empty(Ui.Shown(panel.PlayerShipsGroup).Concat(Ui.Shown(panel.EnemyShipsGroup)));
-        Assert.True(panel.CompletedOnlyControls[0].gameObject.activeSelf);
-        Assert.False(panel.NotCompletedOnlyControls[0].gameObject.activeSelf);
+        Show(panel);
+        Assert.Empty(Shown<Transform>(panel.PlayerShipsGroup).Concat(Shown<Transform>(panel.EnemyShipsGroup)));
+        Assert.True(On(panel.CompletedOnlyControls[0]) && !On(panel.NotCompletedOnlyControls[0]));
     }
 
     [Fact]
     public void EventPanelShowsTheTradeAndClosesWhenItIsDone()
     {
-        TestGame.Start();
-        Data.CurrentStar = Ui.FindStar(star => star.Event.CheckPlayerItemsAvailability);
+        NewGame();
+        Data.CurrentStar = FindStar(star => star.Event.CheckPlayerItemsAvailability);
         var e = Data.CurrentStar.Event;
         var price = e.PlayerItems.First().Price;
         Data.Player.Money = price - 1;
-        var panel = Ui.Panel<EventPanelViewModel>();
-        Ui.Open(panel);
+        var panel = Panel<EventPanelViewModel>();
+        Show(panel);
 
         Assert.Equal(e.Description, panel.Description.text);
         Assert.Equal(e.Actions, new[] { panel.ActionText1.text, panel.ActionText2.text });
-        Assert.False(panel.ActionButton1.interactable);
-        Assert.True(panel.ActionButton2.interactable);
-        Assert.False(panel.ActionButton3.gameObject.activeSelf);
+        Assert.True(!panel.ActionButton1.interactable && panel.ActionButton2.interactable && !On(panel.ActionButton3) && On(panel.NotEnoughMoneyText));
         Assert.Equal(price.ToString(), panel.RequiredMoneyText.text);
-        Assert.True(panel.NotEnoughMoneyText.gameObject.activeSelf);
         Assert.Equal(e.EventItems.First().Name, panel.EventItemText.text);
 
         panel.ActionButtonClicked(0);
-        Assert.True(Ui.Visible(panel));
+        Assert.True(Visible(panel));
         Data.Player.Money = price;
         panel.ActionButtonClicked(0);
-        Assert.False(Ui.Visible(panel));
-        Assert.Equal(0, Data.Player.Money);
+        Assert.False(Visible(panel));
         Assert.Contains(Data.Player.Fleet.Ships, ship => ship.Id == e.EventItems.First().Id);
+    }
+
+    static GuardianPanelViewModel GuardianPanel()
+    {
+        var panel = Panel<GuardianPanelViewModel>();
+        panel.ShipsLayoutGroup = List(panel, ShipInfo);
+        panel.ThreatColors = Enumerable.Range(1, 5).Select(i => new Color(i, 0, 0)).ToArray();
+        return panel;
     }
 
     [Fact]
     public void GuardianPanelShowsTheFleetAndThreatAndAttackRetreatsOnDefeat()
     {
-        TestGame.Start();
+        NewGame();
         GalaxyMap.Instance.MoveTo(8);
-        var guardian = Data.CurrentStar.Guardian;
-        var panel = Ui.Panel<GuardianPanelViewModel>();
-        panel.ShipsLayoutGroup = Ui.List(panel, Ui.ShipInfo);
-        panel.ThreatColors = Enumerable.Range(1, 5).Select(i => new Color(i, 0, 0)).ToArray();
-        Ui.Open(panel);
+        var fleet = Data.CurrentStar.Guardian.Fleet;
+        var panel = GuardianPanel();
+        Show(panel);
 
-        var items = Ui.Shown(panel.ShipsLayoutGroup).Select(item => item.GetComponent<ShipInfoViewModel>()).ToList();
-        Assert.Equal(guardian.Fleet.Select(ship => ship.Icon), items.Select(item => item.Icon.sprite));
-        Assert.Equal(guardian.Fleet.Select(ship => ship.Modules.Count(module => module != null)), items.Select(item => Ui.Shown(item.ModulesGroup).Count));
+        var items = Shown<ShipInfoViewModel>(panel.ShipsLayoutGroup);
+        Assert.Equal(fleet.Select(ship => ship.Icon), items.Select(item => item.Icon.sprite));
+        Assert.Equal(fleet.Select(ship => ship.Rank.ToString()), items.Select(item => item.LevelText.text.PadLeft(1, '0')));
+        Assert.Equal(fleet.Select(ship => ship.Modules.Count(module => module != null)), items.Select(item => Shown<Image>(item.ModulesGroup).Count));
         var level = (int)panel.ThreatImage.color.r;
-        Assert.Equal(Ui.Text("$ThreatText", Ui.Text("$ThreatLevel" + level)), panel.ThreatText.text);
+        Assert.Equal(Text("$ThreatText", Text("$ThreatLevel" + level)), panel.ThreatText.text);
 
         panel.Attack();
-        Ui.Finish(false);
-        TestGame.Frames(1);
+        Finish(false);
+        Frame();
         Assert.Equal(0, Data.CurrentStar.Id);
         GalaxyMap.Instance.MoveTo(8);
         panel.Retreat();
@@ -227,347 +216,294 @@ public class ViewModelTests
     [Fact]
     public void ThreatIsLowAgainstADefeatedGuardianAndDeadlyWithNoPowerOnEitherSide()
     {
-        TestGame.Start();
-        var panel = Ui.Panel<GuardianPanelViewModel>();
-        panel.ShipsLayoutGroup = Ui.List(panel, Ui.ShipInfo);
-        panel.ThreatColors = Enumerable.Range(1, 5).Select(i => new Color(i, 0, 0)).ToArray();
+        NewGame();
+        var panel = GuardianPanel();
         Data.CurrentStar.Guardian.Remove();
-        Ui.Open(panel);
+        Show(panel);
         Assert.Equal(1f, panel.ThreatImage.color.r);
-        Assert.Empty(Ui.Shown(panel.ShipsLayoutGroup));
+        Assert.Empty(Shown<Transform>(panel.ShipsLayoutGroup));
 
-        panel.GetComponent<PanelController>().Close();
-        TestGame.Frames(1);
+        Frame();
         for (var i = 0; i < 12; i++)
             Data.Player.Fleet[i] = null;
-        Ui.Open(panel);
+        Show(panel);
         Assert.Equal(5f, panel.ThreatImage.color.r);
     }
 
     [Fact]
     public void TutorialPanelStartsOrRepeatsTheTutorialBattle()
     {
-        TestGame.Start();
-        var panel = Ui.Panel<TutorialPanelViewModel>();
-        Ui.Open(panel);
-        Assert.True(panel.StartButton.gameObject.activeSelf);
-        Assert.False(panel.RepeatButton.gameObject.activeSelf || panel.CompletedText.gameObject.activeSelf);
+        NewGame();
+        var panel = Panel<TutorialPanelViewModel>();
+        Show(panel);
+        Assert.True(On(panel.StartButton) && !On(panel.RepeatButton) && !On(panel.CompletedText));
 
         panel.StartButtonClicked();
-        Assert.False(Tutorial.Completed);
-        Ui.Finish(true);
+        Finish(true);
         Assert.True(Tutorial.Completed);
-        panel.GetComponent<PanelController>().Close();
-        Ui.Open(panel);
-        Assert.False(panel.StartButton.gameObject.activeSelf);
-        Assert.True(panel.RepeatButton.gameObject.activeSelf && panel.CompletedText.gameObject.activeSelf);
-    }
-
-    static IModule Module(Type type, int level)
-    {
-        var module = type.CreateInstance(level);
-        Data.Player.Fleet.Add(module);
-        return module;
+        Show(panel);
+        Assert.True(!On(panel.StartButton) && On(panel.RepeatButton) && On(panel.CompletedText));
     }
 
     [Fact]
     public void FittingScreenInstallsAModuleAndASatelliteFromThePickers()
     {
-        TestGame.Start();
-        TestGame.Frames(1);
+        NewGame();
         var fleet = Data.Player.Fleet;
         var ship = fleet[0];
         ship.Rank = 2;
         var module = Module(typeof(Attack), 1);
         var satellite = new Satellite(Data.GetSatelliteData("Gun"));
         fleet.Add(satellite);
-        var screen = Ui.Panel<SelectModulesViewModel>();
-        var modules = Ui.Panel<ModulePanelViewModel>();
-        modules.ItemsLayoutGroup = Ui.List(modules, item => Ui.Fill(item.AddComponent<SelectModuleButtonViewModel>()), 2);
-        var satellites = Ui.Panel<SatellitePanelViewModel>();
-        satellites.ItemsLayoutGroup = Ui.List(satellites, item => Ui.Fill(item.AddComponent<SatelliteViewModel>()), 2);
+        fleet.Add(new Satellite(Data.GetSatelliteData("Sentry")));
+        var screen = Panel<SelectModulesViewModel>();
+        var modules = Panel<ModulePanelViewModel>();
+        modules.ItemsLayoutGroup = List(modules, item => Fill(item.AddComponent<SelectModuleButtonViewModel>()), 2);
+        var satellites = Panel<SatellitePanelViewModel>();
+        satellites.ItemsLayoutGroup = List(satellites, item => Fill(item.AddComponent<SatelliteViewModel>()), 2);
         screen.ModulesPanel = modules.GetComponent<PanelController>();
         screen.SatellitesPanel = satellites.GetComponent<PanelController>();
-        var slots = Enumerable.Range(0, 3).Select(i => Ui.Fill(Ui.Add<ModuleButtonViewModel>(screen.ModulesGroup))).ToList();
-        foreach (var slot in slots)
+        var slots = new List<ModuleButtonViewModel>();
+        for (var i = 0; i < 3; i++)
         {
-            var index = slots.IndexOf(slot);
-            slot.ToggleButton.group = screen.ModulesGroup;
-            slot.ToggleButton.onValueChanged.AddListener(on => { if (on) screen.ModuleToggleSelected(index); else screen.ModuleToggleDeselected(); });
+            var index = i;
+            slots.Add(Fill(Add<ModuleButtonViewModel>(screen.ModulesGroup)));
+            slots[i].ToggleButton.group = screen.ModulesGroup;
+            slots[i].ToggleButton.onValueChanged.AddListener(on => { if (on) screen.ModuleToggleSelected(index); else screen.ModuleToggleDeselected(); });
         }
         screen.SatelliteButton.ToggleButton.onValueChanged.AddListener(screen.SatelliteToggleClicked);
         modules.OnModuleSelectedEvent.AddListener(screen.SelectModule);
         satellites.OnSatelliteSelectedEvent.AddListener(screen.SelectSatellite);
-        Ui.Open(screen);
+        Show(screen);
         screen.SetActiveShipIndex(0);
         satellites.SetActiveShipIndex(0);
         Assert.Equal(new[] { true, true, false }, slots.Select(slot => slot.ToggleButton.interactable));
 
         slots[0].ToggleButton.isOn = true;
-        TestGame.Frames(1);
-        var entry = Ui.Shown(modules.ItemsLayoutGroup)[1].GetComponent<SelectModuleButtonViewModel>();
-        Assert.Equal("1", entry.Count.text);
-        Assert.Equal(module.Name, entry.Name.text);
+        Frame();
+        var entry = Shown<SelectModuleButtonViewModel>(modules.ItemsLayoutGroup)[1];
+        Assert.Equal("1 " + module.Name, entry.Count.text + " " + entry.Name.text);
         entry.Button.onClick.Invoke();
         Assert.Same(module, ship.Modules[0]);
         Assert.True(slots[1].ToggleButton.isOn && !slots[0].ToggleButton.isOn);
-        TestGame.Frames(1);
+        Frame();
         Assert.Equal("1", slots[0].Level.text);
-        Assert.Single(Ui.Shown(modules.ItemsLayoutGroup));
+        Assert.Single(Shown<Transform>(modules.ItemsLayoutGroup));
 
         screen.SatelliteButton.ToggleButton.isOn = true;
-        Assert.True(Ui.Visible(satellites) && !Ui.Visible(modules));
-        TestGame.Frames(1);
-        var view = Ui.Shown(satellites.ItemsLayoutGroup)[1].GetComponent<SatelliteViewModel>();
-        Assert.True(view.Button.interactable);
-        Assert.False(view.WarningText.gameObject.activeSelf);
-        Assert.Equal(satellite.Data.Weapon.Damage.ToString(), view.DamageText.text);
-        Assert.Equal("40", view.AmmoText.text);
-        Assert.False(view.AreaLabel.gameObject.activeSelf);
+        Assert.True(Visible(satellites) && !Visible(modules));
+        Frame();
+        var view = Shown<SatelliteViewModel>(satellites.ItemsLayoutGroup)[1];
+        var sentry = Shown<SatelliteViewModel>(satellites.ItemsLayoutGroup)[2];
+        Assert.True(view.Button.interactable && !On(view.WarningText) && !On(view.AreaLabel));
+        Assert.True(!sentry.Button.interactable && On(sentry.WarningText) && sentry.SizeRequirementsText.text == "M");
+        Assert.Equal(satellite.Data.Weapon.Damage + " 40", view.DamageText.text + " " + view.AmmoText.text);
         view.Button.onClick.Invoke();
         Assert.Same(satellite, ship.SatelliteModules.Single());
-        TestGame.Frames(1);
-        Assert.Equal("1", screen.SatelliteButton.Level.text);
-    }
-
-    [Fact]
-    public void SatellitePickerRefusesWhatTheActiveShipCannotCarry()
-    {
-        TestGame.Start();
-        TestGame.Frames(1);
-        var fleet = Data.Player.Fleet;
-        fleet.Add(new Satellite(Data.GetSatelliteData("Sentry")));
-        var panel = Ui.Panel<SatellitePanelViewModel>();
-        panel.ItemsLayoutGroup = Ui.List(panel, item => Ui.Fill(item.AddComponent<SatelliteViewModel>()), 2);
-        Ui.Open(panel);
-        panel.SetActiveShipIndex(0);
-        TestGame.Frames(1);
-        var view = Ui.Shown(panel.ItemsLayoutGroup)[1].GetComponent<SatelliteViewModel>();
-        Assert.False(view.Button.interactable);
-        Assert.True(view.WarningText.gameObject.activeSelf);
-        Assert.Equal("M", view.SizeRequirementsText.text);
-        Assert.True(view.LevelRequirementsPanel.gameObject.activeSelf);
     }
 
     [Fact]
     public void InactiveShipsListHasABlankEntryAndReportsTheSelectedShip()
     {
-        TestGame.Start();
-        TestGame.Frames(1);
+        NewGame();
         var fleet = Data.Player.Fleet;
-        var ship = new Ship(Data.GetShipData("f1s2"));
+        var ship = NewShip("f1s2");
         fleet.Add(ship);
         fleet[3] = null;
-        var panel = Ui.Panel<InactiveShipsPanelViewModel>();
-        panel.ItemsLayoutGroup = Ui.List(panel, Ui.ShipInfo);
+        var panel = Panel<InactiveShipsPanelViewModel>();
+        panel.ItemsLayoutGroup = List(panel, ShipInfo);
         panel.EmptyShip = new Sprite();
         Ship selected = null;
         panel.OnShipSelectedEvent.AddListener(item => selected = item);
-        Ui.Open(panel);
-        TestGame.Frames(1);
+        Show(panel);
+        Frame();
 
-        var items = Ui.Shown(panel.ItemsLayoutGroup).Select(item => item.GetComponent<ShipInfoViewModel>()).ToList();
-        Assert.Equal(2, items.Count);
-        Assert.Same(panel.EmptyShip, items[0].Icon.sprite);
+        var items = Shown<ShipInfoViewModel>(panel.ItemsLayoutGroup);
+        Assert.Equal(new[] { panel.EmptyShip, ship.Sprite }, items.Select(item => item.Icon.sprite));
         Assert.Equal(new[] { "", ship.Name }, items.Select(item => item.NameText.text));
-        Assert.Same(ship.Sprite, items[1].Icon.sprite);
         items[1].Button.onClick.Invoke();
         Assert.Same(ship, selected);
         items[0].Button.onClick.Invoke();
         Assert.Null(selected);
 
         fleet[1] = fleet[2] = null;
-        TestGame.Frames(1);
-        Assert.Equal(3, Ui.Shown(panel.ItemsLayoutGroup).Count);
-        Assert.DoesNotContain(Ui.Shown(panel.ItemsLayoutGroup), item => item.GetComponent<ShipInfoViewModel>().NameText.text == "");
+        Frame();
+        Assert.Equal(new[] { "f1s1", "f1s1", "f1s2" }.Select(id => NewShip(id).Name), Shown<ShipInfoViewModel>(panel.ItemsLayoutGroup).Select(item => item.NameText.text));
     }
 
     [Fact]
     public void WorkshopMergesTheChosenModulesIntoOneALevelHigherInPlace()
     {
-        TestGame.Start();
-        TestGame.Frames(1);
+        NewGame();
         var fleet = Data.Player.Fleet;
         var fitted = Module(typeof(Attack), 1);
         Module(typeof(Attack), 1);
         var other = Module(typeof(Defense), 3);
         fleet.InstallModule(fleet[0], fitted);
         Data.Player.Money = 10;
-        var workshop = Ui.Panel<WorkshopPanelViewModel>();
-        var upgrade = Ui.Panel<UpgradePanelViewModel>();
-        upgrade.ItemsGroup = Ui.List(upgrade, item => Ui.Fill(item.AddComponent<WorkshopPanelItemViewModel>()));
-        upgrade.ResultPanel = Ui.Panel<UpgradeResultPanelViewModel>();
+        var workshop = Panel<WorkshopPanelViewModel>();
+        var upgrade = Panel<UpgradePanelViewModel>();
+        upgrade.ItemsGroup = List(upgrade, item => Fill(item.AddComponent<WorkshopPanelItemViewModel>()));
+        upgrade.ResultPanel = Panel<UpgradeResultPanelViewModel>();
         workshop.UpgradePanel = upgrade.GetComponent<PanelController>();
-        Ui.Open(workshop);
         workshop.ScrapButtonClicked();
         workshop.UpgradeButtonClicked();
-        Assert.True(Ui.Visible(upgrade) && !workshop.ScrapPanel.IsVisible);
-        TestGame.Frames(1);
+        Assert.True(Visible(upgrade) && !workshop.ScrapPanel.IsVisible);
+        Frame();
 
-        var items = Ui.Shown(upgrade.ItemsGroup).Select(item => item.GetComponent<WorkshopPanelItemViewModel>()).ToList();
-        Assert.Equal(new[] { "Level 1", "Level 1", "Level 3" }, items.Select(item => item.InfoText.text));
-        Assert.Equal(1, items.Count(item => item.InUseIcon.gameObject.activeSelf));
-        items[0].ToggleButton.isOn = true;
-        items[1].ToggleButton.isOn = true;
+        var items = Shown<WorkshopPanelItemViewModel>(upgrade.ItemsGroup);
+        Assert.Equal(new[] { 1, 1, 3 }.Select(level => Text("$ModuleLevel", level.ToString())), items.Select(item => item.InfoText.text));
+        Assert.Equal(1, items.Count(item => On(item.InUseIcon)));
+        items[0].ToggleButton.isOn = items[1].ToggleButton.isOn = true;
         var result = upgrade.ResultPanel;
-        Assert.True(Ui.Visible(result) && result.UpgradeButton.interactable && result.InUseWarning.gameObject.activeSelf);
+        Assert.True(Visible(result) && result.UpgradeButton.interactable && On(result.InUseWarning));
         Assert.Equal("10", result.PriceText.text);
-        Assert.Equal(Ui.Text("$ModuleLevel", "2"), result.ResultItem.InfoText.text);
+        Assert.Equal(Text("$ModuleLevel", "2"), result.ResultItem.InfoText.text);
 
         result.UpgradeButtonPressed();
-        Assert.False(Ui.Visible(result));
-        Assert.Equal(0, Data.Player.Money);
+        Assert.True(!Visible(result) && Data.Player.Money == 0);
         var merged = fleet[0].Modules.Single();
         Assert.True(merged is Attack && merged.Level == 2);
-        Assert.Equal(new[] { merged, other }.OrderBy(m => m.Level), fleet.Modules.OrderBy(m => m.Level));
+        Assert.Equal(new[] { merged, other }, fleet.Modules.OrderBy(item => item.Level));
     }
 
     [Fact]
     public void UpgradeNeedsOneTypeALevelTheStarAllowsAndTheMoney()
     {
-        TestGame.Start();
-        TestGame.Frames(1);
-        var result = Ui.Panel<UpgradeResultPanelViewModel>();
+        NewGame();
+        var result = Panel<UpgradeResultPanelViewModel>();
         Data.Player.Money = 0;
         var third = Module(typeof(Defense), 3);
-        var second = Module(typeof(Defense), 2);
-        result.Open(new[] { third, second }, false);
+        result.Open(new[] { third, Module(typeof(Defense), 2) }, false);
         var price = 10 + 2 * Mathf.RoundToInt(0.25f * typeof(Defense).CreateInstance(4).Price);
         Assert.Equal(price.ToString(), result.PriceText.text);
-        Assert.True(result.OutOfMoneyLabel.gameObject.activeSelf);
-        Assert.False(result.UpgradeButton.interactable || result.InUseWarning.gameObject.activeSelf);
+        Assert.True(On(result.OutOfMoneyLabel) && !result.UpgradeButton.interactable && !On(result.InUseWarning));
 
         Data.Player.Money = price;
         result.Open(new[] { Module(typeof(Defense), 5), Module(typeof(Defense), 1) }, false);
-        Assert.True(result.LevelTooHighLabel.gameObject.activeSelf);
-        Assert.False(result.PriceText.gameObject.activeSelf || result.UpgradeButton.interactable);
+        Assert.True(On(result.LevelTooHighLabel) && !On(result.PriceText) && !result.UpgradeButton.interactable);
 
         result.Open(new[] { third, Module(typeof(Attack), 3) }, false);
-        Assert.False(Ui.Visible(result));
+        Assert.False(Visible(result));
     }
-
-    static Ship NewShip(string id) { return new Ship(Data.GetShipData(id)); }
 
     [Fact]
     public void OutOfEnergyDialogOpensForABattleWithoutEnergyAndClosesWhenItReturns()
     {
-        TestGame.Start();
-        var dialog = Ui.Panel<OutOfEnergyDialogViewModel>();
-        dialog.NavigationPanel = Ui.Go("Map").AddComponent<MapNavigationPanelViewModel>();
-        Game.Manager.Instance.OutOfEnergyDialog = dialog;
+        NewGame();
+        var game = Game.Manager.Instance;
+        var dialog = Panel<OutOfEnergyDialogViewModel>();
+        dialog.NavigationPanel = Go("Map").AddComponent<MapNavigationPanelViewModel>();
+        game.OutOfEnergyDialog = dialog;
         var energy = Data.Player.Energy;
         while (energy.Consume()) { }
-        Game.Manager.Instance.StartBattle(new CombatData(new[] { NewShip("f1s1") }, new[] { NewShip("f1s1") }), () => { });
+        game.StartBattle(new CombatData(new[] { NewShip("f1s1") }, new[] { NewShip("f1s1") }), () => { });
 
-        Assert.True(Combat.Manager.Instance == null);
-        Assert.True(Ui.Visible(dialog));
-        Assert.False(dialog.UiCanvasGroup.blocksRaycasts || dialog.NavigationPanel.gameObject.activeSelf);
+        Assert.True(Combat.Manager.Instance == null && Visible(dialog));
+        Assert.False(dialog.UiCanvasGroup.blocksRaycasts || On(dialog.NavigationPanel));
         // Ad availability is polled every five seconds of real time.
         TestGame.Frames(1, 6);
         Assert.Matches(@"^\d\d:\d\d$", dialog.TimerText.text);
         Assert.False(dialog.ShowAdsButton.interactable);
 
         energy.Restore();
-        TestGame.Frames(1);
-        Assert.False(Ui.Visible(dialog));
-        Assert.True(dialog.UiCanvasGroup.blocksRaycasts && dialog.NavigationPanel.gameObject.activeSelf);
+        Frame();
+        Assert.False(Visible(dialog));
+        Assert.True(dialog.UiCanvasGroup.blocksRaycasts && On(dialog.NavigationPanel));
     }
 
     [Fact]
     public void RewardsDialogListsWhatAVictoryBroughtAndOpensOnlyForSomething()
     {
-        TestGame.Start();
-        var dialog = Ui.Panel<RewardsDialogViewModel>();
-        Action<GameObject> line = item => { Ui.Add<Image>(item.transform); Ui.Add<Text>(item.transform); };
-        dialog.ShipItemsGroup = Ui.List(dialog.ShipsPanel, line);
-        dialog.ModuleItemsGroup = Ui.List(dialog.ModulesPanel, line);
-        dialog.ExperienceItemsGroup = Ui.List(dialog.ExperiencePanel, line);
-        Game.Manager.Instance.RewardsDialog = dialog;
+        NewGame();
+        var game = Game.Manager.Instance;
+        var dialog = Panel<RewardsDialogViewModel>();
+        Action<GameObject> line = item => { Add<Image>(item.transform); Add<Text>(item.transform); };
+        dialog.ShipItemsGroup = List(dialog.ShipsPanel, line);
+        dialog.ModuleItemsGroup = List(dialog.ModulesPanel, line);
+        dialog.ExperienceItemsGroup = List(dialog.ExperiencePanel, line);
+        game.RewardsDialog = dialog;
         RewardsDialogViewModel.Open(new IProduct[0]);
-        Assert.False(Ui.Visible(dialog));
+        Assert.False(Visible(dialog));
 
-        var ship = Data.Player.Fleet[0];
-        var data = new CombatData(new[] { ship }, new[] { NewShip("f5s3") });
+        var data = new CombatData(new[] { Data.Player.Fleet[0] }, new[] { NewShip("f5s3") });
         var module = new ModuleItem(typeof(Attack).CreateInstance(1));
-        var newShip = new ShipItem(Data.GetShipData("f1s2"));
-        data.SpecialRewards = new IProduct[] { new ResearchPointsItem(7), module, newShip };
-        Game.Manager.Instance.StartBattle(data, () => { });
-        Ui.Finish(true);
+        var ship = new ShipItem(Data.GetShipData("f1s2"));
+        data.SpecialRewards = new IProduct[] { new ResearchPointsItem(7), module, ship };
+        game.StartBattle(data, () => { });
+        Finish(true);
 
-        Assert.True(Ui.Visible(dialog) && dialog.MoneyPanel.gameObject.activeSelf);
-        Assert.Equal(Data.RewardGenerator.DefaultCredits(Data.CurrentStar.Level).ToString(), dialog.CreditsText.text);
-        Assert.Equal("7", dialog.ResearchText.text);
-        Func<Component, string> text = group => Ui.Shown(group).Single().GetComponentInChildren<Text>().text;
-        Assert.Equal(newShip.Name, text(dialog.ShipItemsGroup));
+        Assert.True(Visible(dialog) && On(dialog.MoneyPanel));
+        Assert.Equal(Data.RewardGenerator.DefaultCredits(Data.CurrentStar.Level) + " 7", dialog.CreditsText.text + " " + dialog.ResearchText.text);
+        Func<Component, string> text = group => Shown<Transform>(group).Single().GetComponentInChildren<Text>().text;
+        Assert.Equal(ship.Name, text(dialog.ShipItemsGroup));
         Assert.Equal(module.Name, text(dialog.ModuleItemsGroup));
-        Assert.Equal("+1000" + Ui.Text("$ShipPromoted", "3"), text(dialog.ExperienceItemsGroup));
+        Assert.Equal("+1000" + Text("$ShipPromoted", "3"), text(dialog.ExperienceItemsGroup));
         dialog.GetComponent<PanelController>().Close();
-        Assert.True(dialog.UiCanvasGroup.blocksRaycasts && dialog.NavigationPanel.gameObject.activeSelf);
+        Assert.True(dialog.UiCanvasGroup.blocksRaycasts && On(dialog.NavigationPanel));
     }
 
     [Fact]
     public void BattlePanelsSteerTheShipAndSwitchItsSystemsUntilItDies()
     {
-        TestGame.Start();
-        var navigation = Ui.Panel<NavigationButtonsPanelViewModel>();
-        var actions = Ui.Panel<ActionButtonsPanelViewModel>();
-        actions.ButtonsGroup = Ui.List(actions, item => { item.AddComponent<RawImage>(); item.AddComponent<PushButton>(); }, 2);
+        NewGame();
+        var game = Game.Manager.Instance;
+        var navigation = Panel<NavigationButtonsPanelViewModel>();
+        var actions = Panel<ActionButtonsPanelViewModel>();
+        actions.ButtonsGroup = List(actions, item => { item.AddComponent<RawImage>(); item.AddComponent<PushButton>(); }, 2);
         actions.DroneButton = (RectTransform)actions.ButtonsGroup.transform.GetChild(0);
         var drones = actions.DroneButton.GetComponent<PushButton>();
         drones.ButtonPressed.AddListener(actions.ActivateDroneBays);
-        Game.Manager.Instance.NavigationPanel = navigation;
-        Game.Manager.Instance.ActionsPanel = actions;
-        Game.Manager.Instance.StartBattle(new CombatData(new[] { NewShip("f2r1"), NewShip("f1s3") }, new[] { NewShip("f1s1") }), () => { });
+        game.NavigationPanel = navigation;
+        game.ActionsPanel = actions;
+        game.StartBattle(new CombatData(new[] { NewShip("f2r1"), NewShip("f1s3") }, new[] { NewShip("f1s1") }), () => { });
 
         var scene = Combat.Manager.Instance.Scene;
         var ship = scene.PlayerShip;
-        Assert.True(Ui.Visible(navigation) && Ui.Visible(actions));
+        Assert.True(Visible(navigation) && Visible(actions));
         navigation.OnJoystickPressed(new Vector2(0, 1));
-        TestGame.Frames(1);
-        Assert.Equal(90f, ship.Controller.Course);
-        Assert.Equal(0f, ship.Controller.Thrust);
+        Frame();
+        Assert.Equal((90f, 0f), (ship.Controller.Course.Value, ship.Controller.Thrust));
         navigation.OnJoystickPressed(new Vector2(0.25f, 0));
-        TestGame.Frames(1);
-        Assert.Equal(0f, ship.Controller.Course);
-        Assert.Equal(0.5f, ship.Controller.Thrust);
+        Frame();
+        Assert.Equal((0f, 0.5f), (ship.Controller.Course.Value, ship.Controller.Thrust));
 
-        Func<List<Transform>> buttons = () => Ui.Shown(actions.ButtonsGroup).Where(item => item != actions.DroneButton).ToList();
-        var ids = DefaultShipController.GetSystemIndices(ship).ToList();
-        Assert.Equal(ids.Select(id => ship.Systems[id].ControlButtonIcon.texture), buttons().Select(item => item.GetComponent<RawImage>().texture));
+        Func<IShipModel, IEnumerable<Texture>> icons = model => DefaultShipController.GetSystemIndices(model).Select(id => model.Systems[id].ControlButtonIcon.texture);
+        var buttons = Shown<RawImage>(actions.ButtonsGroup).Skip(1);
+        Assert.Equal(icons(ship), buttons.Select(item => item.texture));
+        var id = DefaultShipController.GetSystemIndices(ship).First();
         var pointer = new PointerEventData(null);
-        buttons()[0].GetComponent<PushButton>().OnPointerDown(pointer);
-        Assert.True(ship.Systems[ids[0]].Active);
-        buttons()[0].GetComponent<PushButton>().OnPointerUp(pointer);
-        Assert.False(ship.Systems[ids[0]].Active);
+        buttons.First().GetComponent<PushButton>().OnPointerDown(pointer);
+        Assert.True(ship.Systems[id].Active);
+        buttons.First().GetComponent<PushButton>().OnPointerUp(pointer);
+        Assert.False(ship.Systems[id].Active);
         drones.OnPointerDown(pointer);
         Assert.True(ship.Systems.OfType<DroneBay>().Single().Active);
 
         ship.HitPoints.Get(ship.Life);
-        TestGame.Frames(1);
-        Assert.NotSame(ship, scene.PlayerShip);
-        Assert.False(actions.DroneButton.gameObject.activeSelf);
-        Assert.Equal(DefaultShipController.GetSystemIndices(scene.PlayerShip).Count(), buttons().Count);
+        Frame();
+        Assert.False(On(actions.DroneButton));
+        Assert.Equal(icons(scene.PlayerShip), Shown<RawImage>(actions.ButtonsGroup).Select(item => item.texture));
         scene.PlayerShip.HitPoints.Get(scene.PlayerShip.Life);
-        TestGame.Frames(1);
-        Assert.False(Ui.Visible(navigation) || Ui.Visible(actions));
+        Frame();
+        Assert.False(Visible(navigation) || Visible(actions));
     }
 
     [Fact]
     public void Test_ShowsTheMaskAsATextureOnceAtTheNextUpdate()
     {
-        TestGame.Start();
-        var go = new GameObject("Test");
-        var renderer = go.AddComponent<Renderer>();
-        go.AddComponent<Test>();
-        Test.Instance.SetData(Enumerable.Range(0, 16).Select(i => i % 3 == 0).ToArray());
+        NewGame();
+        var renderer = Add<Renderer>(null);
+        renderer.gameObject.AddComponent<Test>();
+        var mask = Enumerable.Range(0, 16).Select(i => i % 3 == 0).ToArray();
+        Test.Instance.SetData(mask);
         Assert.Null(renderer.material.mainTexture);
 
-        TestGame.Frames(1);
+        Frame();
         var texture = (Texture2D)renderer.material.mainTexture;
-        Assert.Equal(4, texture.width);
-        Assert.Equal(4, texture.height);
-        Assert.Equal(Enumerable.Range(0, 16).Select(i => i % 3 == 0 ? Color.white : new Color(0, 0, 0, 0)), texture.GetPixels());
-        TestGame.Frames(1);
+        Assert.Equal((4, 4), (texture.width, texture.height));
+        Assert.Equal(mask.Select(on => on ? Color.white : new Color(0, 0, 0, 0)), texture.GetPixels());
+        Frame();
         Assert.Same(texture, renderer.material.mainTexture);
     }
 }

@@ -144,7 +144,11 @@ namespace Combat
                 {
                     model.Controller = new DefaultShipController(model);
                     _fought.Add(ship);
-                    // UI: open NavigationButtonsPanelViewModel and ActionButtonsPanelViewModel for model here
+                    var ui = Game.Manager.Instance;
+                    if (ui != null && ui.NavigationPanel != null)
+                        ViewModel.NavigationButtonsPanelViewModel.Open(model);
+                    if (ui != null && ui.ActionsPanel != null)
+                        ViewModel.ActionButtonsPanelViewModel.Open(model);
                 }
                 else
                 {

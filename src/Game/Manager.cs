@@ -15,6 +15,12 @@ namespace Game
         public Config Config;
         public GoogleAnalyticsV3 googleAnalytics;
 
+        /// <summary>The host scene's dialogs and battle panels; null when the host has no UI.</summary>
+        public ViewModel.OutOfEnergyDialogViewModel OutOfEnergyDialog;
+        public ViewModel.RewardsDialogViewModel RewardsDialog;
+        public ViewModel.NavigationButtonsPanelViewModel NavigationPanel;
+        public ViewModel.ActionButtonsPanelViewModel ActionsPanel;
+
         void Awake()
         {
             Instance = this;
@@ -43,7 +49,8 @@ namespace Game
             var energy = Data.Player.Energy;
             if (data.ConsumeEnergy && !energy.Consume())
             {
-                // UI: open OutOfEnergyDialogViewModel here
+                if (OutOfEnergyDialog != null)
+                    ViewModel.OutOfEnergyDialogViewModel.Open();
                 return;
             }
 
@@ -51,6 +58,11 @@ namespace Game
             new GameObject("Combat").AddComponent<Combat.Manager>().Run(data, scene =>
             {
                 energy.Paused = false;
+                // The player's last ship may live on: the battle panels close with the battle.
+                if (NavigationPanel != null)
+                    ViewModel.NavigationButtonsPanelViewModel.Close();
+                if (ActionsPanel != null)
+                    ViewModel.ActionButtonsPanelViewModel.Close();
                 if (scene.Victory)
                 {
                     var rewards = new List<IProduct>();
@@ -66,7 +78,9 @@ namespace Game
                     var experience = ExperiencePerLevel * scene.Destroyed.Sum(ship => ship.Level);
                     foreach (var ship in scene.Fought)
                         ship.Experience += experience;
-                    // UI: open RewardsDialogViewModel with rewards here (before SaveShips, which records the experience)
+                    // Before SaveShips, which records the experience the dialog shows.
+                    if (RewardsDialog != null)
+                        ViewModel.RewardsDialogViewModel.Open(rewards);
                     Data.Player.Fleet.SaveShips();
                     onWin();
                 }
