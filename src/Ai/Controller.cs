@@ -8,34 +8,17 @@ namespace Ai
     /// either ship is badly hurt), fires its weapons when facing it and keeps its other systems
     /// (satellites, drone bays) on. Devices are left alone.
     /// </summary>
-    public class Controller : IShipController
+    public class Controller : DefaultShipController
     {
         private const float FireAngle = 20;
         private const float BerserkerPercentage = 0.3f;
 
-        public Controller(ShipModel ship)
+        public Controller(ShipModel ship) : base(ship)
         {
             _ship = ship;
         }
 
-        public float Thrust
-        {
-            get { return _ship.Thrust; }
-            set { _ship.Thrust = value; }
-        }
-
-        public float? Course
-        {
-            get { return _ship.Course; }
-            set { _ship.Course = value; }
-        }
-
-        public void SetSystemState(int systemId, bool active)
-        {
-            _ship.Systems[systemId].Active = active;
-        }
-
-        public void Update(float deltaTime)
+        public override void Update(float deltaTime)
         {
             var enemy = (IShipModel)Combat.Manager.Instance.Scene.GetEnemy(_ship);
             var facing = false;

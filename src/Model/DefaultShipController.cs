@@ -5,7 +5,8 @@ using UnityEngine;
 namespace Model
 {
     /// <summary>
-    /// The player's controller: the view models set its course, thrust and system states.
+    /// The player's controller: the view models set its course, thrust and system states (Ai.Controller
+    /// sets them itself).
     /// </summary>
     public class DefaultShipController : IShipController
     {
@@ -31,7 +32,7 @@ namespace Model
             _ship.Systems[systemId].Active = active;
         }
 
-        public void Update(float deltaTime)
+        public virtual void Update(float deltaTime)
         {
         }
 
