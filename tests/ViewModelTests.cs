@@ -490,6 +490,35 @@ public class ViewModelTests
     }
 
     [Fact]
+    public void ActionButtonsOfTheNextShipSwitchOnlyItsOwnSystems()
+    {
+        NewGame();
+        var actions = Panel<ActionButtonsPanelViewModel>();
+        actions.ButtonsGroup = List(actions, item => { item.AddComponent<RawImage>(); item.AddComponent<PushButton>(); });
+        Game.Manager.Instance.ActionsPanel = actions;
+        var first = NewShip("f1s1");
+        first.Modules.Add(new EnergyShield { Level = 1 });
+        first.Modules.Add(new SelfDestruct { Level = 1 });
+        var second = NewShip("f1s3");
+        second.Modules.Add(new SelfDestruct { Level = 1 });
+        Game.Manager.Instance.StartBattle(new CombatData(new[] { first, second }, new[] { NewShip("f1s1") }), () => { });
+        var scene = Combat.Manager.Instance.Scene;
+        scene.PlayerShip.HitPoints.Get(scene.PlayerShip.Life);
+        Frame();
+
+        var ship = scene.PlayerShip;
+        var ids = DefaultShipController.GetSystemIndices(ship).ToList();
+        var buttons = Shown<PushButton>(actions.ButtonsGroup);
+        Assert.Equal(ids.Count, buttons.Count);
+        for (var i = 0; i < ids.Count; i++)
+        {
+            buttons[i].OnPointerDown(new PointerEventData(null));
+            Assert.Equal(new[] { ids[i] }, Enumerable.Range(0, ship.Systems.Count).Where(id => ship.Systems[id].Active));
+            buttons[i].OnPointerUp(new PointerEventData(null));
+        }
+    }
+
+    [Fact]
     public void Test_ShowsTheMaskAsATextureOnceAtTheNextUpdate()
     {
         NewGame();

@@ -125,6 +125,8 @@ public class ActionButtonsPanelViewModel : MonoBehaviour
     /// </summary>
     void Subscribe(PushButton button, int id)
     {
+        button.ButtonPressed.RemoveAllListeners();
+        button.ButtonReleased.RemoveAllListeners();
         button.ButtonPressed.AddListener(() => ActivateSystem(id));
         button.ButtonReleased.AddListener(() => DeactivateSystem(id));
     }
