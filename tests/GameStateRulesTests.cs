@@ -140,6 +140,19 @@ public class GameStateRulesTests
     }
 
     [Fact]
+    public void EnergyRefilledAfterALongWaitIsTakenByTheNextConsumes()
+    {
+        TestGame.Start();
+        Store.Game.Energy = 1;
+        Store.Game.EnergyRechargeStartTime = DateTime.UtcNow.AddHours(-3).Ticks;
+        var energy = new Energy();
+        Assert.Equal(10, energy.Value);
+        for (var i = 0; i < 3; i++)
+            Assert.True(energy.Consume());
+        Assert.Equal(7, energy.Value);
+    }
+
+    [Fact]
     public void EnergyRechargesToTenPausesAndIsUnlimitedOnlyAfterRemoveAds()
     {
         TestGame.Start();

@@ -86,6 +86,8 @@ namespace Game
 				// Grants every full period elapsed, keeping the leftover time. Twelve minutes from
 				// empty gives 2 units with two minutes carried over.
 				while (_value < EnergyLimit && (_currentTime - _rechargeStartTime) >= EnergyRechargeTime) { _rechargeStartTime += EnergyRechargeTime; ++_value; }
+				// Reaching the limit stops the timer, as above.
+				if (_value >= EnergyLimit) _isRecharging = false;
 			}
 			Storage.Manager.Game.EnergyRechargeStartTime = _rechargeStartTime; Storage.Manager.Game.Energy = _value;
 		}
