@@ -18,12 +18,7 @@ public class Group : LayoutGroup { }
 /// <summary>Builds UI as the host's scene holds it: GameObjects, components, fields set.</summary>
 static class UiScene
 {
-    /// <summary>A new game, one frame on (so the fleet's change stamp moves forward).</summary>
-    public static void NewGame()
-    {
-        TestGame.Start();
-        Frame();
-    }
+    public static void NewGame() => TestGame.Start();
 
     public static void Frame() => TestGame.Frames(1);
 
@@ -329,6 +324,27 @@ public class ViewModelTests
         fleet[1] = fleet[2] = null;
         Frame();
         Assert.Equal(new[] { "f1s1", "f1s1", "f1s2" }.Select(id => NewShip(id).Name), Shown<ShipInfoViewModel>(panel.ItemsLayoutGroup).Select(item => item.NameText.text));
+    }
+
+    [Fact]
+    public void HangarAndModulePickerListTheSaveRightAfterTheGameStarts()
+    {
+        NewGame();
+        var ship = NewShip("f1s2");
+        Data.Player.Fleet.Add(ship);
+        Data.Player.Fleet[3] = null;
+        var module = Module(typeof(Attack), 1);
+        TestGame.Reload();
+        var hangar = Panel<InactiveShipsPanelViewModel>();
+        hangar.ItemsLayoutGroup = List(hangar, ShipInfo);
+        var modules = Panel<ModulePanelViewModel>();
+        modules.ItemsLayoutGroup = List(modules, item => Fill(item.AddComponent<SelectModuleButtonViewModel>()));
+        Show(hangar);
+        Show(modules);
+        Frame();
+
+        Assert.Equal(ship.Name, Shown<ShipInfoViewModel>(hangar.ItemsLayoutGroup).Last().NameText.text);
+        Assert.Equal(module.Name, Shown<SelectModuleButtonViewModel>(modules.ItemsLayoutGroup).Last().Name.text);
     }
 
     [Fact]

@@ -16,7 +16,7 @@ namespace ViewModel
         public Sprite EmptyShip;
         public ShipSelectedEvent OnShipSelectedEvent = new ShipSelectedEvent();
 
-        float _lastUpadteTime;
+        float _lastUpadteTime = -1f;
 
         private void Update()
         {

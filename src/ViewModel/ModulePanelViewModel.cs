@@ -16,7 +16,7 @@ namespace ViewModel
         public LayoutGroup ItemsLayoutGroup;
 
         public ModuleSelectedEvent OnModuleSelectedEvent = new ModuleSelectedEvent();
-        float _lastUpadteTime;
+        float _lastUpadteTime = -1f;
 
         public void RemoveModuleButtonClicked()
         {

@@ -22,7 +22,7 @@ namespace ViewModel
         public SatelliteSelectedEvent OnSatelliteSelectedEvent = new SatelliteSelectedEvent();
 
         private int _activeShipIndex = -1;
-        private float _lastUpadteTime;
+        private float _lastUpadteTime = -1f;
 
         public void RemoveSatelliteButtonClicked()
         {
@@ -36,7 +36,7 @@ namespace ViewModel
             _activeShipIndex = index;
             // Zeroing the stamp forces a rebuild on the next Update so the allowed and warning
             // states match the new ship.
-            _lastUpadteTime = 0f;
+            _lastUpadteTime = -1f;
         }
 
         void Update()

@@ -21,7 +21,7 @@ namespace ViewModel
         private int _activeShipIndex = -1;
         private int _activeModuleIndex = -1;
 
-        private float _lastUpadteTime;
+        private float _lastUpadteTime = -1f;
 
         public void ModuleToggleSelected(int index)
         {

@@ -23,7 +23,7 @@ namespace ViewModel
         private readonly HashSet<Game.Module.IModule> _activeItems = new HashSet<Game.Module.IModule>();
         private readonly HashSet<Game.Module.IModule> _selectedItems = new HashSet<Game.Module.IModule>();
 
-        private float _lastUpdateTime;
+        private float _lastUpdateTime = -1f;
 
         public void Clear()
         {

@@ -31,9 +31,10 @@ namespace UnityEngine
                 if (IsRunning(behaviour) && behaviour.started) Call(behaviour, "Update");
         }
 
-        /// <summary>Destroys every live GameObject (Time keeps running).</summary>
+        /// <summary>A fresh engine, as at the program's start: destroys every live GameObject and sets Time to 0.</summary>
         public static void Reset()
         {
+            Time.Reset();
             foreach (var go in objects.ToArray())
                 if (go.transform.parent == null) Object.Destroy(go);
             objects.Clear();

@@ -13,5 +13,10 @@ namespace UnityEngine
             time += delta;
             realtimeSinceStartup += delta;
         }
+
+        internal static void Reset()
+        {
+            time = deltaTime = realtimeSinceStartup = 0;
+        }
     }
 }
