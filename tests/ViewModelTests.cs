@@ -175,6 +175,24 @@ public class ViewModelTests
         Assert.Contains(Data.Player.Fleet.Ships, ship => ship.Id == e.EventItems.First().Id);
     }
 
+    [Fact]
+    public void EventPanelShowsTheCompletedStateAfterTheDefenceIsWon()
+    {
+        NewGame();
+        Data.CurrentStar = FindStar(star => star.Event.Description == Text("$EventColony"));
+        var map = Go("Map");
+        Game.Manager.Instance.Map = map;
+        var panel = Panel<EventPanelViewModel>();
+        panel.transform.SetParent(map.transform);
+        Show(panel);
+        Assert.True(panel.ActionButton1.interactable && !On(panel.CompletedOnlyControls[0]));
+
+        panel.ActionButtonClicked(0);
+        Assert.False(map.activeSelf);
+        Finish(true);
+        Assert.True(map.activeSelf && On(panel.CompletedOnlyControls[0]) && !On(panel.NotCompletedOnlyControls[0]));
+    }
+
     static GuardianPanelViewModel GuardianPanel()
     {
         var panel = Panel<GuardianPanelViewModel>();

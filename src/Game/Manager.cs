@@ -20,6 +20,8 @@ namespace Game
         public ViewModel.RewardsDialogViewModel RewardsDialog;
         public ViewModel.NavigationButtonsPanelViewModel NavigationPanel;
         public ViewModel.ActionButtonsPanelViewModel ActionsPanel;
+        /// <summary>The galaxy map's UI root: hidden during a battle, shown again once its outcome is applied.</summary>
+        public GameObject Map;
 
         void Awake()
         {
@@ -55,6 +57,8 @@ namespace Game
             }
 
             energy.Paused = data.StopEnergyRechargingTimer;
+            if (Map != null)
+                Map.SetActive(false);
             new GameObject("Combat").AddComponent<Combat.Manager>().Run(data, scene =>
             {
                 energy.Paused = false;
@@ -91,6 +95,8 @@ namespace Game
 
                 foreach (var achievement in data.Achievements)
                     achievement(scene.Victory);
+                if (Map != null)
+                    Map.SetActive(true);
             });
         }
 
