@@ -472,7 +472,7 @@ public class ViewModelTests
         Func<Component, string> text = group => Shown<Transform>(group).Single().GetComponentInChildren<Text>().text;
         Assert.Equal(ship.Name, text(dialog.ShipItemsGroup));
         Assert.Equal(module.Name, text(dialog.ModuleItemsGroup));
-        Assert.Equal("+1000" + Text("$ShipPromoted", "3"), text(dialog.ExperienceItemsGroup));
+        Assert.Equal("+1000 Promoted to rank 3!", text(dialog.ExperienceItemsGroup));
         dialog.GetComponent<PanelController>().Close();
         Assert.True(dialog.UiCanvasGroup.blocksRaycasts && On(dialog.NavigationPanel));
     }
