@@ -34,7 +34,7 @@ namespace ViewModel
             if (_activeShipIndex == index)
                 return;
             _activeShipIndex = index;
-            // Zeroing the stamp forces a rebuild on the next Update so the allowed and warning
+            // Resetting the stamp forces a rebuild on the next Update so the allowed and warning
             // states match the new ship.
             _lastUpadteTime = -1f;
         }
