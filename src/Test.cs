@@ -18,6 +18,7 @@ public class Test : SpriteObject
     }
     readonly ReaderWriterLockSlim _lock = new ReaderWriterLockSlim();
     Color[] _data;    
+    Texture2D _texture;
     static WeakReference<Test> _self;
 
     public override void Awake()
@@ -41,6 +42,10 @@ public class Test : SpriteObject
             texture.Apply();
 
             GetComponent<Renderer>().material.mainTexture = texture;
+            // The texture of the previous SetData is no longer shown.
+            if (_texture != null)
+                Destroy(_texture);
+            _texture = texture;
             // Cleared so that each SetData produces exactly one texture.
             _data = null;
         }

@@ -19,6 +19,8 @@ public class GameStateRulesTests
     {
         TestGame.Start();
         Assert.Equal(3, Fleet.Power);
+        Fleet[0] = null;
+        Assert.Equal(2, Fleet.Power);
     }
 
     [Fact]
@@ -44,6 +46,7 @@ public class GameStateRulesTests
         Assert.Equal(1, Fleet.InactiveModules[attack]);
         Assert.Throws<ArgumentException>(() => Fleet.Replace(new Reactor(), attack));
 
+        Assert.Throws<ArgumentException>(() => Fleet[1] = ship);
         Fleet[0] = Fleet[0];
         Assert.Equal(4, ship.Modules.Count);
         Fleet[0] = null;

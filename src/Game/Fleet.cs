@@ -63,6 +63,12 @@ namespace Game
                 {
                     return;
                 }
+
+                // A ship already active in another slot may not take a second one.
+                if (value != null && Array.IndexOf(_activeShips, value) >= 0)
+                {
+                    throw new ArgumentException();
+                }
                 
                 // A ship leaving its slot loses its modules and satellites, which go back to the
                 // inactive pools.
@@ -344,7 +350,7 @@ namespace Game
         {
             get
             {
-                // Power is recalculated lazily on first read and after a save moves LastUpdateTime forward.
+                // Power is recalculated lazily on first read and after each save, which resets its stamp.
                 if (_fleetPowerLastUpdateTime < LastUpdateTime)
                 {
                     _fleetPowerLastUpdateTime = LastUpdateTime;
@@ -486,6 +492,7 @@ namespace Game
         public void SaveShips()
         {
             LastUpdateTime = Time.time;
+            _fleetPowerLastUpdateTime = -1f;
             
             string shipsString = string.Empty;
             int[] activeShipsIndices = Enumerable.Repeat(-1, ActiveShipsCount).ToArray();
@@ -512,6 +519,7 @@ namespace Game
         private void SaveModules()
         {
             LastUpdateTime = Time.time;
+            _fleetPowerLastUpdateTime = -1f;
             
             string modulesString = string.Empty;
             Dictionary<IModule, int> moduleIndices = new Dictionary<IModule, int>();

@@ -101,7 +101,7 @@ namespace Game
 
         public Ship GetRandomShip(int power, int starId)
         {
-            var seed = new System.Random(starId);
+            var seed = new System.Random(_seed + starId);
             
             var data = LimitByLevel(Data.AllShips.Concat(Data.RareShips), power).RandomElements(1, seed).First();
             

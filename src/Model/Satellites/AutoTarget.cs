@@ -42,7 +42,7 @@ namespace Model.Satellites
             else if (Weapon.Type == Ships.WeaponData.TypeValue.MissileWeapon)
             {
                 var relativeVelocity = Weapon.IsRelativeVelocity ? _target.Velocity - Velocity : _target.Velocity;
-                var barrel = Position + RotationHelpers.Transform(Barrels[0].Position, Rotation);
+                var barrel = Position + RotationHelpers.Transform(Barrels[0].Position * Size / 2, Rotation);
                 Vector2 position;
                 float time;
                 // Missiles are led to the predicted intercept point. When no intercept exists, the
